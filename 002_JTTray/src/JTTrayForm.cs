@@ -35,6 +35,7 @@ namespace JTTray
         /// </summary>
         internal const string CONST_CLIENT_MESSAGESVERSION = "4";
         private bool mShouldAutoReconnect = true;
+        private bool mLoaded;
 
         public JTTrayForm()
         {
@@ -527,6 +528,14 @@ namespace JTTray
 
         private void JTTrayForm_Load(object sender, EventArgs e)
         {
+            // Mono raises Load again whenever the window's handle is recreated, as ShowConsole's
+            // ShowInTaskbar change does; the start-up below must run once.
+            if (mLoaded)
+            {
+                return;
+            }
+            mLoaded = true;
+
             // Both buttons stay off until a connect result or a dialog sets them.
             SetButtonsDisabled();
 
