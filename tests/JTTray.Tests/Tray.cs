@@ -46,9 +46,18 @@ namespace JTTray.Tests
 
         public bool Ended => mProgram.Join(10000);
 
-        public T Ui<T>(Func<T> func) => (T)Form.Invoke(func);
+        /// <summary>
+        /// Runs on the UI thread; a UI thread that does not answer fails the test instead of
+        /// hanging it.
+        /// </summary>
+        public T Ui<T>(Func<T> func)
+        {
+            IAsyncResult call = Form.BeginInvoke(func);
+            if (!call.AsyncWaitHandle.WaitOne(20000)) throw new TimeoutException("the UI thread did not answer");
+            return (T)Form.EndInvoke(call);
+        }
 
-        public void Ui(Action action) => Form.Invoke(action);
+        public void Ui(Action action) => Ui(() => { action(); return true; });
 
         public T Get<T>(string name) => (T)typeof(JTTrayForm).GetField(name, Any).GetValue(Form);
 
@@ -63,7 +72,16 @@ namespace JTTray.Tests
             if (control is ToolStripItem item) item.PerformClick(); else ((Button)control).PerformClick();
         }));
 
-        public void ShowConsole([CallerLineNumber] int line = 0) { Click("viewConsoleToolStripMenuItem"); WaitFor(() => Ui(() => Form.Visible), line: line); }
+        /// <summary>
+        /// Waits until a connect has settled and enabled one of the two buttons: under Mono, the
+        /// window handle that showing the console recreates drops what was posted to the old one.
+        /// </summary>
+        public void ShowConsole([CallerLineNumber] int line = 0)
+        {
+            WaitFor(() => Ui(() => Get<Button>("ButtonDisconnect").Enabled || Get<Button>("ButtonReconnect").Enabled), line: line);
+            Click("viewConsoleToolStripMenuItem");
+            WaitFor(() => Ui(() => Form.Visible), line: line);
+        }
 
         public void WaitForLog(string text, int seconds = 20, [CallerLineNumber] int line = 0) =>
             WaitFor(() => Log.Contains(text), seconds, () => "line " + line + ": log lacks '" + text + "':\n" + Log);
@@ -81,8 +99,18 @@ namespace JTTray.Tests
         public static void SetText(Form dialog, string textBoxName, string text) =>
             dialog.Invoke(new Action(() => ((TextBox)dialog.GetType().GetField(textBoxName, Any).GetValue(dialog)).Text = text));
 
-        public static void Press(Form dialog, string buttonName) =>
-            dialog.BeginInvoke(new Action(() => ((Button)dialog.GetType().GetField(buttonName, Any).GetValue(dialog)).PerformClick()));
+        /// <summary>
+        /// Clicks the dialog's button, or closes a message box, and waits until the dialog is gone,
+        /// as the form takes no clicks while a modal dialog is open.
+        /// </summary>
+        public void Answer(Form dialog, string? buttonName = null)
+        {
+            dialog.BeginInvoke(new Action(() =>
+            {
+                if (buttonName == null) dialog.Close(); else ((Button)dialog.GetType().GetField(buttonName, Any).GetValue(dialog)).PerformClick();
+            }));
+            WaitFor(() => Ui(() => !dialog.Visible));
+        }
 
         public bool ReconnectEnabled => Ui(() => Get<Button>("ButtonReconnect").Enabled);
 
@@ -113,8 +141,10 @@ namespace JTTray.Tests
         {
             if (mProgram.IsAlive)
             {
+                foreach (Form dialog in Ui(() => Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToArray())) Answer(dialog);
                 Ui(() => typeof(JTTrayForm).GetMethod("CloseAndExit", Any).Invoke(Form, null));
-                mProgram.Join(10000);
+                // A program left running would pump the X events that the next one waits for.
+                Assert.True(mProgram.Join(10000), "the program did not end");
             }
             Get<System.Timers.Timer>("mCheckURLTimer").Dispose();
             Get<System.Timers.Timer>("mReconnectTimer").Dispose();

@@ -15,7 +15,7 @@ namespace JTTray.Tests
         {
             using (Tray tray = new Tray(null))
             {
-                Tray.Press(tray.Dialog("JTHubURLPrompt"), "buttonCancel");
+                tray.Answer(tray.Dialog("JTHubURLPrompt"), "buttonCancel");
                 tray.WaitForLog("You will need to manually reconnect.");
                 Assert.Empty(tray.OpenDialogs);
             }
@@ -60,7 +60,7 @@ namespace JTTray.Tests
         {
             using (Tray tray = new Tray(null))
             {
-                Tray.Press(tray.Dialog("JTHubURLPrompt"), "buttonCancel");
+                tray.Answer(tray.Dialog("JTHubURLPrompt"), "buttonCancel");
                 tray.WaitForLog("You will need to manually reconnect.");
                 tray.Click("ClearConsoleButton");
                 Tray.WaitFor(() => tray.Log == "");
@@ -100,8 +100,7 @@ namespace JTTray.Tests
                 tray.Click("ButtonURL");
                 Form message = tray.Dialog("MessageBoxForm");
                 Assert.Equal("Please disconnect first before changing URL", Tray.MessageText(message));
-                Tray.Press(message, "AcceptButton");
-                message.Invoke(new Action(message.Close));
+                tray.Answer(message);
 
                 tray.Click("ButtonDisconnect");
                 hub.WaitForNoTray();
@@ -110,19 +109,19 @@ namespace JTTray.Tests
                 tray.Click("ButtonURL");
                 Form prompt = tray.Dialog("JTHubURLPrompt");
                 Tray.SetText(prompt, "textBoxHubURL", "not a url");
-                Tray.Press(prompt, "buttonOK");
+                tray.Answer(prompt, "buttonOK");
                 tray.WaitForLog("INVALID URI - Hub address = not a url");
                 Assert.Equal("not a url", RegistryUtilities.GetJTHubURLValueFromRegistry());
 
                 tray.Click("ButtonURL");
-                Tray.Press(tray.Dialog("JTHubURLPrompt"), "buttonCancel");
+                tray.Answer(tray.Dialog("JTHubURLPrompt"), "buttonCancel");
                 tray.WaitForLog("You will need to manually reconnect.");
                 Assert.Equal("not a url", RegistryUtilities.GetJTHubURLValueFromRegistry());
 
                 tray.Click("ButtonURL");
                 prompt = tray.Dialog("JTHubURLPrompt");
                 Tray.SetText(prompt, "textBoxHubURL", hub.Url);
-                Tray.Press(prompt, "buttonOK");
+                tray.Answer(prompt, "buttonOK");
                 hub.WaitForTray("tray");
             }
         }
@@ -158,7 +157,7 @@ namespace JTTray.Tests
                 Form message = tray.Dialog("MessageBoxForm");
                 Assert.Contains("Unique Tray Key:  'info-key'", Tray.MessageText(message));
                 Assert.Equal("info-key", tray.Ui(() => Clipboard.GetText()));
-                message.Invoke(new Action(message.Close));
+                tray.Answer(message);
 
                 tray.Click("ButtonDisconnect");
                 hub.WaitForNoTray();
@@ -167,7 +166,7 @@ namespace JTTray.Tests
                 Form prompt = tray.Dialog("JTTrayInstanceInfoPrompt");
                 Tray.SetText(prompt, "textBoxUniqueKey", "new-key");
                 Tray.SetText(prompt, "textBoxFriendlyName", "PC 2");
-                Tray.Press(prompt, "buttonOK");
+                tray.Answer(prompt, "buttonOK");
                 Assert.Equal("PC 2", hub.WaitForTray("new-key").MachineName);
                 Assert.Equal("new-key", RegistryUtilities.GetUniqueTrayKeyValueFromRegistry());
                 Assert.Equal("PC 2", RegistryUtilities.GetComputerNameValueFromRegistry());
@@ -182,7 +181,7 @@ namespace JTTray.Tests
                 message = tray.Dialog("MessageBoxForm");
                 Assert.StartsWith("The Tray Key value is locked.", Tray.MessageText(message));
                 Assert.Equal(new[] { "MessageBoxForm" }, tray.OpenDialogs);
-                message.Invoke(new Action(message.Close));
+                tray.Answer(message);
             }
         }
 
@@ -194,7 +193,7 @@ namespace JTTray.Tests
             {
                 using (Tray tray = new Tray(null))
                 {
-                    Tray.Press(tray.Dialog("JTHubURLPrompt"), "buttonCancel");
+                    tray.Answer(tray.Dialog("JTHubURLPrompt"), "buttonCancel");
                     CheckBox box = tray.Get<CheckBox>("checkBoxRunAtLogin");
                     Assert.True(tray.Ui(() => box.Checked));
 
