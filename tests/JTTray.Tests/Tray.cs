@@ -109,7 +109,7 @@ namespace JTTray.Tests
             {
                 if (buttonName == null) dialog.Close(); else ((Button)dialog.GetType().GetField(buttonName, Any).GetValue(dialog)).PerformClick();
             }));
-            WaitFor(() => Ui(() => !dialog.Visible));
+            WaitFor(() => Ui(() => !dialog.Visible && !dialog.Modal));
         }
 
         public bool ReconnectEnabled => Ui(() => Get<Button>("ButtonReconnect").Enabled);
