@@ -24,10 +24,8 @@ namespace JTTray.Tests
             {
                 hub.WaitForTray("tray");
                 tray.ShowConsole();
-                tray.Click("ButtonDisconnect");
-                hub.WaitForNoTray();
+                tray.Disconnect(hub);
                 tray.WaitForLog("You will need to manually reconnect.");
-                Tray.WaitFor(() => tray.ReconnectEnabled);
                 tray.Click("ButtonReconnect");
                 hub.WaitForTray("tray");
 

@@ -114,6 +114,16 @@ namespace JTTray.Tests
 
         public bool ReconnectEnabled => Ui(() => Get<Button>("ButtonReconnect").Enabled);
 
+        /// <summary>
+        /// Clicks Disconnect and waits until the hub has let the tray go and Connect is enabled.
+        /// </summary>
+        public void Disconnect(Hub hub)
+        {
+            Click("ButtonDisconnect");
+            hub.WaitForNoTray();
+            WaitFor(() => ReconnectEnabled);
+        }
+
         public static T WaitFor<T>(Func<T> value, int seconds = 20, Func<string>? failure = null, [CallerLineNumber] int line = 0, [CallerFilePath] string file = "")
         {
             Stopwatch watch = Stopwatch.StartNew();

@@ -102,9 +102,7 @@ namespace JTTray.Tests
                 Assert.Equal("Please disconnect first before changing URL", Tray.MessageText(message));
                 tray.Answer(message);
 
-                tray.Click("ButtonDisconnect");
-                hub.WaitForNoTray();
-                Tray.WaitFor(() => tray.ReconnectEnabled);
+                tray.Disconnect(hub);
 
                 tray.Click("ButtonURL");
                 Form prompt = tray.Dialog("JTHubURLPrompt");
@@ -159,9 +157,7 @@ namespace JTTray.Tests
                 Assert.Equal("info-key", tray.Ui(() => Clipboard.GetText()));
                 tray.Answer(message);
 
-                tray.Click("ButtonDisconnect");
-                hub.WaitForNoTray();
-                Tray.WaitFor(() => tray.ReconnectEnabled);
+                tray.Disconnect(hub);
                 tray.Click("buttonKey");
                 Form prompt = tray.Dialog("JTTrayInstanceInfoPrompt");
                 Tray.SetText(prompt, "textBoxUniqueKey", "new-key");
@@ -171,8 +167,7 @@ namespace JTTray.Tests
                 Assert.Equal("new-key", RegistryUtilities.GetUniqueTrayKeyValueFromRegistry());
                 Assert.Equal("PC 2", RegistryUtilities.GetComputerNameValueFromRegistry());
 
-                tray.Click("ButtonDisconnect");
-                Tray.WaitFor(() => tray.ReconnectEnabled);
+                tray.Disconnect(hub);
                 using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\ElraVik\JTTray"))
                 {
                     key.SetValue("TrayKeyLocked", 1);
