@@ -115,6 +115,11 @@ namespace JTTray
 
             try
             {
+                // The connection to the old address is disposed and dropped first, so an invalid
+                // new address leaves none for Connect to restart.
+                mHubConnection?.DisposeAsync();
+                mHubConnection = null;
+
                 Uri hubUri;
                 // Only absolute http or https addresses pass; a relative path or another scheme
                 // such as ftp stops here with automatic reconnection off.
@@ -514,6 +519,8 @@ namespace JTTray
                 {
                     Console.WriteLine();
                     Console.WriteLine(DateTime.Now.ToString() + " - New registry value for JTHub address is missing or blank!  Monitoring for registry changes...");
+                    mHubConnection?.DisposeAsync();
+                    mHubConnection = null;
                     return;
                 }
  
@@ -723,7 +730,7 @@ namespace JTTray
 
             Thread.Sleep(2000);
 
-            // No connection was built earlier, so the stored address is tried again from scratch.
+            // No connection was built for the stored address, so it is tried again from scratch.
             if (mHubConnection == null)
             {
                 // try again ... they may have fixed the problem ...
