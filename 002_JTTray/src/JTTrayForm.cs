@@ -506,11 +506,14 @@ namespace JTTray
                 {
                     Console.WriteLine();
                     Console.WriteLine(DateTime.Now.ToString() + " - Stopping connection to the old JTHub address."); 
-                    // Both flags are cleared before stopping so the Closed handler neither shows a
-                    // balloon nor schedules a retry to the old address.
+                    // Both flags are cleared, and the Closed handler is run here once the stop has
+                    // ended instead of by the library later, so it neither shows a balloon nor
+                    // schedules a retry after the flags are set again below.
                     mNotifyOnDisconnectOrError = false;
                     mShouldAutoReconnect = false;
-                    mHubConnection.StopAsync();
+                    mHubConnection.Closed -= MHubConnection_Closed;
+                    mHubConnection.StopAsync().Wait();
+                    MHubConnection_Closed(null);
                 }
 
                 // The URL check timer keeps running (AutoReset), so a blank value is read again on
