@@ -233,7 +233,7 @@ namespace JTTray
             this.Text = "ElraVik JTTray";
             this.WindowState = System.Windows.Forms.FormWindowState.Minimized;
             this.Load += new System.EventHandler(this.JTTrayForm_Load);
-            this.Resize += new System.EventHandler(this.JTPrintConsoleForm_Resize);
+            this.Resize += new System.EventHandler(this.JTTrayForm_Resize);
             this.contextMenuTray.ResumeLayout(false);
             this.panel1.ResumeLayout(false);
             this.panel1.PerformLayout();

@@ -680,7 +680,7 @@ namespace JTTray
             this.Close();
         }
 
-        private void JTPrintConsoleForm_Resize(object sender, EventArgs e)
+        private void JTTrayForm_Resize(object sender, EventArgs e)
         {
             if (WindowState == FormWindowState.Minimized)
             {
