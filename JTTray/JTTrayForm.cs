@@ -305,8 +305,8 @@ namespace JTTray
                             Console.WriteLine(DateTime.Now.ToString() + " - Begin print job '" + jsonPrintRequest.NumberToPrint.ToString() + "' copies : jobid-" + printJobId);
                             try
                             {
-                                bool bZPLPrinterTestMode = !this.checkBoxTesting.Checked;
-                                RawPrinterHelper.SendStringToPrinterViaUTF8File(jsonPrintRequest.TargetPrinter.PrinterName, jsonPrintRequest.RawCommand, bZPLPrinterTestMode, jsonPrintRequest.NumberToPrint, printJobId);
+                                bool sendToPrinter = !this.checkBoxTesting.Checked;
+                                RawPrinterHelper.SendStringToPrinterViaUTF8File(jsonPrintRequest.TargetPrinter.PrinterName, jsonPrintRequest.RawCommand, sendToPrinter, jsonPrintRequest.NumberToPrint, printJobId);
                             }
                             catch (Exception ex)
                             {
