@@ -147,9 +147,9 @@ namespace JTTray
                 // "?MachineName=PC+1&WindowsUserName=DOM%5Cuser&ClientMessagesVersion=4&UniqueTrayKey=abc".
                 // A null value encodes to nothing, giving "UniqueTrayKey=".
                 string formattedParameters = "";
-                foreach (KeyValuePair<string,string> kpv in connParams)
+                foreach (KeyValuePair<string,string> kvp in connParams)
                 {
-                    formattedParameters = formattedParameters + "&" + WebUtility.UrlEncode(kpv.Key) + "=" + WebUtility.UrlEncode(kpv.Value);
+                    formattedParameters = formattedParameters + "&" + WebUtility.UrlEncode(kvp.Key) + "=" + WebUtility.UrlEncode(kvp.Value);
                 }
                 // Drops the "&" in front of the first pair.
                 formattedParameters = formattedParameters.TrimStart('&');
