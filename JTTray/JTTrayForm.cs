@@ -623,7 +623,7 @@ namespace JTTray
                             }
                             Console.WriteLine();
                             // With the 20000 ms interval this prints "20 seconds".
-                            Console.WriteLine("Attempting reconnect in " + ((double)mReconnectTimer.Interval / 1000.0).ToString() + " seconds to '" + HubURLFromRegistry + "'");
+                            Console.WriteLine("Attempting reconnect in " + (mReconnectTimer.Interval / 1000.0).ToString() + " seconds to '" + HubURLFromRegistry + "'");
                         }
                     }
 
